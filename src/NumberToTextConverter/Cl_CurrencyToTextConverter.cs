@@ -48,7 +48,7 @@ namespace elmeTia.Utilities.NumberToTextConverter
             int vrlPowerOfDecimal = (int)Math.Pow(10, vrlDigitLength);
             int vrlDigit = (int)(vrlPowerOfDecimal * vrpNumber)%vrlPowerOfDecimal;
             yield return ConvertCurrency(vrpCurrencyCode, vrlNumber, vrpTextRepresentationOfCurrencyCode);
-            yield return ConvertCurrency(vrpCurrencyCode, vrlDigit, vrpTextRepresentationOfCurrencyCode);
+            yield return ConvertCurrency("." + vrpCurrencyCode, vrlDigit, vrpTextRepresentationOfCurrencyCode);
         }
     }
 }

@@ -13,6 +13,8 @@ namespace elmeTia.Utilities.NumberToTextConverter.TextRepresentation
             vrlCurrency.Add("RUB", new string[] { "rubel", "ruble", "rubli" });
             vrlCurrency.Add("USD", new string[] { "dolar", "dolary", "dolarów" });
 			vrlCurrency.Add(".PLN", new string[] { "grosz", "grosze", "groszy" });
+			vrlCurrency.Add(".RUB", new string[] { "kopiejka", "kopiejki", "kopiejek" });
+			vrlCurrency.Add(".USD", new string[] { "cent", "centy", "centów" });
 
             Currency = vrlCurrency;
 		}
