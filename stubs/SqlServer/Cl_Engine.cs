@@ -2,6 +2,7 @@
 // only the forms that sql/schema.sql and ClM_Blockade use, and writes the answers as TDS tokens.
 using System.Text;
 using Microsoft.SqlServer.TransactSql.ScriptDom;
+using Cl_Row = System.Collections.Generic.Dictionary<string, object>;
 
 namespace elmeTia.Utilities.Stubs.SqlServer
 {
@@ -10,13 +11,13 @@ namespace elmeTia.Utilities.Stubs.SqlServer
         private class Cl_Table
         {
             public List<ColumnDefinition> Columns = new List<ColumnDefinition>();
-            public List<Dictionary<string, object>> Rows = new List<Dictionary<string, object>>();
+            public List<Cl_Row> Rows = new List<Cl_Row>();
         }
 
         private readonly Dictionary<string, Cl_Table> vrcTables = new Dictionary<string, Cl_Table>(StringComparer.OrdinalIgnoreCase);
         private readonly Dictionary<string, CreateProcedureStatement> vrcProcedures = new Dictionary<string, CreateProcedureStatement>(StringComparer.OrdinalIgnoreCase);
 
-        public void Run(string vrpSql, Dictionary<string, object> vrpVariables, BinaryWriter vrpWriter, byte vrpDoneToken)
+        public void Run(string vrpSql, Cl_Row vrpVariables, BinaryWriter vrpWriter, byte vrpDoneToken)
         {
             IList<ParseError> vrlErrors;
             TSqlScript vrlScript = (TSqlScript)new TSql160Parser(false).Parse(new StringReader(vrpSql), out vrlErrors);
@@ -27,19 +28,19 @@ namespace elmeTia.Utilities.Stubs.SqlServer
                     Execute(vrlStatement, vrpVariables, vrpWriter, vrpDoneToken);
         }
 
-        public void Call(string vrpProcedure, Dictionary<string, object> vrpParameters, BinaryWriter vrpWriter)
+        public void Call(string vrpProcedure, Cl_Row vrpParameters, BinaryWriter vrpWriter)
         {
             CreateProcedureStatement vrlProcedure;
             if (!vrcProcedures.TryGetValue(vrpProcedure, out vrlProcedure))
                 throw new InvalidOperationException("Nie znaleziono procedury " + vrpProcedure);
-            Dictionary<string, object> vrlVariables = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+            Cl_Row vrlVariables = new Cl_Row(StringComparer.OrdinalIgnoreCase);
             foreach (ProcedureParameter vrlParameter in vrlProcedure.Parameters)
                 vrlVariables[vrlParameter.VariableName.Value] = vrpParameters.GetValueOrDefault(vrlParameter.VariableName.Value);
             foreach (TSqlStatement vrlStatement in vrlProcedure.StatementList.Statements)
                 Execute(vrlStatement, vrlVariables, vrpWriter, 0xFF);
         }
 
-        private void Execute(TSqlStatement vrpStatement, Dictionary<string, object> vrpVariables, BinaryWriter vrpWriter, byte vrpDoneToken)
+        private void Execute(TSqlStatement vrpStatement, Cl_Row vrpVariables, BinaryWriter vrpWriter, byte vrpDoneToken)
         {
             switch (vrpStatement)
             {
@@ -55,7 +56,7 @@ namespace elmeTia.Utilities.Stubs.SqlServer
                     break;
                 case InsertStatement vrlInsert:
                     Cl_Table vrlTable = Table(vrlInsert.InsertSpecification.Target);
-                    Dictionary<string, object> vrlRow = new Dictionary<string, object>(StringComparer.OrdinalIgnoreCase);
+                    Cl_Row vrlRow = new Cl_Row(StringComparer.OrdinalIgnoreCase);
                     foreach (ColumnDefinition vrlColumn in vrlTable.Columns)
                         vrlRow[vrlColumn.ColumnIdentifier.Value] = vrlColumn.DefaultConstraint == null ? null : Evaluate(vrlColumn.DefaultConstraint.Expression, vrpVariables, null);
                     IList<ScalarExpression> vrlValues = ((ValuesInsertSource)vrlInsert.InsertSpecification.InsertSource).RowValues[0].ColumnValues;
@@ -65,14 +66,14 @@ namespace elmeTia.Utilities.Stubs.SqlServer
                     Done(vrpWriter, vrpDoneToken, 0x11, 1);
                     break;
                 case UpdateStatement vrlUpdate:
-                    List<Dictionary<string, object>> vrlUpdated = Where(vrlUpdate.UpdateSpecification.Target, vrlUpdate.UpdateSpecification.WhereClause, vrpVariables);
-                    foreach (Dictionary<string, object> vrlUpdatedRow in vrlUpdated)
+                    List<Cl_Row> vrlUpdated = Where(vrlUpdate.UpdateSpecification.Target, vrlUpdate.UpdateSpecification.WhereClause, vrpVariables);
+                    foreach (Cl_Row vrlUpdatedRow in vrlUpdated)
                         foreach (AssignmentSetClause vrlSet in vrlUpdate.UpdateSpecification.SetClauses)
                             vrlUpdatedRow[Column(vrlSet.Column, vrlUpdatedRow)] = Evaluate(vrlSet.NewValue, vrpVariables, vrlUpdatedRow);
                     Done(vrpWriter, vrpDoneToken, 0x11, vrlUpdated.Count);
                     break;
                 case DeleteStatement vrlDelete:
-                    List<Dictionary<string, object>> vrlDeleted = Where(vrlDelete.DeleteSpecification.Target, vrlDelete.DeleteSpecification.WhereClause, vrpVariables);
+                    List<Cl_Row> vrlDeleted = Where(vrlDelete.DeleteSpecification.Target, vrlDelete.DeleteSpecification.WhereClause, vrpVariables);
                     Table(vrlDelete.DeleteSpecification.Target).Rows.RemoveAll(vrlDeleted.Contains);
                     Done(vrpWriter, vrpDoneToken, 0x11, vrlDeleted.Count);
                     break;
@@ -84,12 +85,12 @@ namespace elmeTia.Utilities.Stubs.SqlServer
             }
         }
 
-        private void Select(QuerySpecification vrpQuery, Dictionary<string, object> vrpVariables, BinaryWriter vrpWriter, byte vrpDoneToken)
+        private void Select(QuerySpecification vrpQuery, Cl_Row vrpVariables, BinaryWriter vrpWriter, byte vrpDoneToken)
         {
             TableReference vrlFrom = vrpQuery.FromClause == null ? null : vrpQuery.FromClause.TableReferences[0];
-            List<Dictionary<string, object>> vrlRows = vrlFrom == null ? new List<Dictionary<string, object>> { null } : Where(vrlFrom, vrpQuery.WhereClause, vrpVariables);
+            List<Cl_Row> vrlRows = vrlFrom == null ? new List<Cl_Row> { null } : Where(vrlFrom, vrpQuery.WhereClause, vrpVariables);
             List<string> vrlNames = new List<string>();
-            List<Func<Dictionary<string, object>, object>> vrlColumns = new List<Func<Dictionary<string, object>, object>>();
+            List<Func<Cl_Row, object>> vrlColumns = new List<Func<Cl_Row, object>>();
             bool vrlCount = false;
             foreach (SelectElement vrlElement in vrpQuery.SelectElements)
             {
@@ -175,7 +176,7 @@ namespace elmeTia.Utilities.Stubs.SqlServer
             return vrlTable;
         }
 
-        private static string Column(ColumnReferenceExpression vrpColumn, Dictionary<string, object> vrpRow)
+        private static string Column(ColumnReferenceExpression vrpColumn, Cl_Row vrpRow)
         {
             string vrlName = vrpColumn.MultiPartIdentifier.Identifiers.Last().Value;
             if (vrpRow == null || !vrpRow.ContainsKey(vrlName))
@@ -183,12 +184,12 @@ namespace elmeTia.Utilities.Stubs.SqlServer
             return vrlName;
         }
 
-        private List<Dictionary<string, object>> Where(TableReference vrpTable, WhereClause vrpWhere, Dictionary<string, object> vrpVariables)
+        private List<Cl_Row> Where(TableReference vrpTable, WhereClause vrpWhere, Cl_Row vrpVariables)
         {
             return Table(vrpTable).Rows.Where(vrlRow => vrpWhere == null || IsTrue(vrpWhere.SearchCondition, vrpVariables, vrlRow)).ToList();
         }
 
-        private static bool IsTrue(BooleanExpression vrpCondition, Dictionary<string, object> vrpVariables, Dictionary<string, object> vrpRow)
+        private static bool IsTrue(BooleanExpression vrpCondition, Cl_Row vrpVariables, Cl_Row vrpRow)
         {
             if (vrpCondition is BooleanBinaryExpression { BinaryExpressionType: BooleanBinaryExpressionType.And } vrlAnd)
                 return IsTrue(vrlAnd.FirstExpression, vrpVariables, vrpRow) && IsTrue(vrlAnd.SecondExpression, vrpVariables, vrpRow);
@@ -211,13 +212,11 @@ namespace elmeTia.Utilities.Stubs.SqlServer
             }
         }
 
-        private static object Evaluate(ScalarExpression vrpExpression, Dictionary<string, object> vrpVariables, Dictionary<string, object> vrpRow)
+        private static object Evaluate(ScalarExpression vrpExpression, Cl_Row vrpVariables, Cl_Row vrpRow)
         {
             switch (vrpExpression)
             {
                 case VariableReference vrlVariable:
-                    if (!vrpVariables.ContainsKey(vrlVariable.Name))
-                        throw new InvalidOperationException("Nie zadeklarowano zmiennej " + vrlVariable.Name);
                     return vrpVariables[vrlVariable.Name];
                 case ColumnReferenceExpression vrlColumn:
                     return vrpRow[Column(vrlColumn, vrpRow)];

@@ -50,8 +50,6 @@ namespace elmeTia.Utilities.Stubs.SqlServer
                         Token(vrlWriter, 0xE3, vrlBody => vrlBody.Write(new byte[] { 7, 5, 0x15, 0x04, 0xD0, 0, 0, 0 }));
                         Cl_Engine.Done(vrlWriter, 0xFD, 0, 0);
                     }
-                    else if (vrlType == 0x06)
-                        Cl_Engine.Done(vrlWriter, 0xFD, 0x20, 0);
                     else
                         Answer(vrlType, vrlRequest, vrlWriter);
                     Send(vrlStream, vrlAnswer.ToArray());
