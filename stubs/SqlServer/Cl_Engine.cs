@@ -73,9 +73,8 @@ namespace elmeTia.Utilities.Stubs.SqlServer
                     Done(vrpWriter, vrpDoneToken, 0x11, vrlUpdated.Count);
                     break;
                 case DeleteStatement vrlDelete:
-                    List<Cl_Row> vrlDeleted = Where(vrlDelete.DeleteSpecification.Target, vrlDelete.DeleteSpecification.WhereClause, vrpVariables);
-                    Table(vrlDelete.DeleteSpecification.Target).Rows.RemoveAll(vrlDeleted.Contains);
-                    Done(vrpWriter, vrpDoneToken, 0x11, vrlDeleted.Count);
+                    int vrlDeleted = Table(vrlDelete.DeleteSpecification.Target).Rows.RemoveAll(vrlDeletedRow => Matches(vrlDelete.DeleteSpecification.WhereClause, vrpVariables, vrlDeletedRow));
+                    Done(vrpWriter, vrpDoneToken, 0x11, vrlDeleted);
                     break;
                 case SelectStatement { QueryExpression: QuerySpecification vrlQuery }:
                     Select(vrlQuery, vrpVariables, vrpWriter, vrpDoneToken);
@@ -186,7 +185,12 @@ namespace elmeTia.Utilities.Stubs.SqlServer
 
         private List<Cl_Row> Where(TableReference vrpTable, WhereClause vrpWhere, Cl_Row vrpVariables)
         {
-            return Table(vrpTable).Rows.Where(vrlRow => vrpWhere == null || IsTrue(vrpWhere.SearchCondition, vrpVariables, vrlRow)).ToList();
+            return Table(vrpTable).Rows.Where(vrlRow => Matches(vrpWhere, vrpVariables, vrlRow)).ToList();
+        }
+
+        private static bool Matches(WhereClause vrpWhere, Cl_Row vrpVariables, Cl_Row vrpRow)
+        {
+            return vrpWhere == null || IsTrue(vrpWhere.SearchCondition, vrpVariables, vrpRow);
         }
 
         private static bool IsTrue(BooleanExpression vrpCondition, Cl_Row vrpVariables, Cl_Row vrpRow)
