@@ -34,6 +34,9 @@ namespace elmeTia.Utilities.Tests
         public void DecimalsUpToTwoPlacesInWordsElseAsFraction()
         {
             Assert.Equal(new[] { "dwanaście", "pięćdziesiąt" }, vrcConverter.Convert(12.50m));
+            Assert.Equal(new[] { "dwanaście", "pięćdziesiąt" }, vrcConverter.Convert(12.5m));
+            Assert.Equal(new[] { "trzydzieści milionów", "pięćdziesiąt" }, vrcConverter.Convert(30000000.50m));
+            Assert.Equal(new[] { "trzy miliony", "125/1000" }, vrcConverter.Convert(3000000.125m));
             Assert.Equal(new[] { "jeden", "125/1000" }, vrcConverter.Convert(1.125m));
         }
 
@@ -66,6 +69,8 @@ namespace elmeTia.Utilities.Tests
         {
             Assert.Equal(new[] { "złotych", "groszy" }, vrcConverter.CurrencyToTextConverter.ConvertCurrency("PLN", 12.50m).ToArray());
             Assert.Equal(new[] { "dolary", "cent" }, new Cl_CurrencyToTextConverter().ConvertCurrency("USD", 2.01m).ToArray());
+            Assert.Equal(new[] { "złoty", "groszy" }, vrcConverter.CurrencyToTextConverter.ConvertCurrency("PLN", 1.2m).ToArray());
+            Assert.Equal(new[] { "złotych", "groszy" }, vrcConverter.CurrencyToTextConverter.ConvertCurrency("PLN", 30000000.50m).ToArray());
         }
 
         [Fact]

@@ -18,6 +18,7 @@ namespace elmeTia.Utilities.Tests
             string vrlEncrypted = Cl_DataEncryption.EncryptText(vrcText);
             Assert.NotEqual(vrcText, vrlEncrypted);
             Assert.Equal(vrcText, Cl_DataEncryption.DecryptText(vrlEncrypted));
+            Assert.Equal("35236", Cl_DataEncryption.DecryptText(Cl_DataEncryption.EncryptText("35236")));
         }
 
         [Fact]

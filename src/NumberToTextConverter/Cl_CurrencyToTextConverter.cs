@@ -44,9 +44,8 @@ namespace elmeTia.Utilities.NumberToTextConverter
         public IEnumerable<string> ConvertCurrency(string vrpCurrencyCode, decimal vrpNumber, I_TextRepresentationOfCurrencyCode vrpTextRepresentationOfCurrencyCode)
         {
             int vrlNumber = (int)vrpNumber;
-            int vrlDigitLength = vrpNumber.GetDigitLength();
-            int vrlPowerOfDecimal = (int)Math.Pow(10, vrlDigitLength);
-            int vrlDigit = (int)(vrlPowerOfDecimal * vrpNumber)%vrlPowerOfDecimal;
+            int vrlPowerOfDecimal = 100;
+            int vrlDigit = (int)(vrlPowerOfDecimal * vrpNumber%vrlPowerOfDecimal);
             yield return ConvertCurrency(vrpCurrencyCode, vrlNumber, vrpTextRepresentationOfCurrencyCode);
             yield return ConvertCurrency("." + vrpCurrencyCode, vrlDigit, vrpTextRepresentationOfCurrencyCode);
         }

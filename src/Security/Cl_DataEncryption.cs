@@ -67,7 +67,7 @@ namespace elmeTia.Utilities.Security
             vrlTripleDESCryptoServiceProvider.IV = vrlIV;
             using (MemoryStream vrlMemoryStream = new MemoryStream(Encoding.GetEncoding(1250).GetBytes(vrpTextToEncrypt)))
             using (CryptoStream vrlCryptoStream = new CryptoStream(vrlMemoryStream, vrlTripleDESCryptoServiceProvider.CreateEncryptor(vrlTripleDESCryptoServiceProvider.Key, vrlTripleDESCryptoServiceProvider.IV), CryptoStreamMode.Read))
-            using (StreamReader vrlStreamReader = new StreamReader(vrlCryptoStream, Encoding.GetEncoding(1250)))
+            using (StreamReader vrlStreamReader = new StreamReader(vrlCryptoStream, Encoding.GetEncoding(1250), false))
                 vrlTextToEncrypt = vrlStreamReader.ReadToEnd();
 
             return vrlTextToEncrypt;

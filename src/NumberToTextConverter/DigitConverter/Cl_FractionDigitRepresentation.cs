@@ -11,7 +11,7 @@ namespace elmeTia.Utilities.NumberToTextConverter.DigitConverter
             int vrlPowerOfDecimal = (int)Math.Pow(10, vrlDigitLength);
             if (vrlDigitLength > 0)
             {
-                int vrlDecimal = (int)(vrlPowerOfDecimal * vrpNumber) % vrlPowerOfDecimal;
+                int vrlDecimal = (int)(vrlPowerOfDecimal * vrpNumber % vrlPowerOfDecimal);
                 return string.Format("{0}/{1}", vrlDecimal, vrlPowerOfDecimal);
             }
             return string.Empty;
