@@ -9,7 +9,7 @@ namespace elmeTia.Utilities.Security
         public static string DecryptFile(string vrpFile)
         {
             TripleDESCryptoServiceProvider vrlTripleDESCryptoServiceProvider = new TripleDESCryptoServiceProvider();
-            string vrlTextToDecrypt = null;
+            string vrlDecryptedText = null;
             vrlTripleDESCryptoServiceProvider.KeySize = 192;
             byte[] vrlKey = { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13, 14, 15, 16, 17, 18, 19, 20, 21, 22, 23, 24 };
             vrlTripleDESCryptoServiceProvider.Key = vrlKey;
@@ -18,15 +18,15 @@ namespace elmeTia.Utilities.Security
             using (FileStream vrlFileStream = new FileStream(vrpFile, FileMode.Open, FileAccess.Read))
             using (CryptoStream vrlCryptoStream = new CryptoStream(vrlFileStream, vrlTripleDESCryptoServiceProvider.CreateDecryptor(vrlTripleDESCryptoServiceProvider.Key, vrlTripleDESCryptoServiceProvider.IV), CryptoStreamMode.Read))
             using (StreamReader vrlStreamReader = new StreamReader(vrlCryptoStream, Encoding.GetEncoding(1250)))
-                vrlTextToDecrypt = vrlStreamReader.ReadToEnd();
+                vrlDecryptedText = vrlStreamReader.ReadToEnd();
 
-            return vrlTextToDecrypt;
+            return vrlDecryptedText;
         }
 
         public static string DecryptText(string vrpTextToDecrypt)
         {
             TripleDESCryptoServiceProvider vrlTripleDESCryptoServiceProvider = new TripleDESCryptoServiceProvider();
-            string vrlTextToDecrypt = null;
+            string vrlDecryptedText = null;
             vrlTripleDESCryptoServiceProvider.KeySize = 192;
             byte[] vrlKey = { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13, 14, 15, 16, 17, 18, 19, 20, 21, 22, 23, 24 };
             vrlTripleDESCryptoServiceProvider.Key = vrlKey;
@@ -35,9 +35,9 @@ namespace elmeTia.Utilities.Security
             using (MemoryStream vrlMemoryStream = new MemoryStream(Encoding.GetEncoding(1250).GetBytes(vrpTextToDecrypt)))
             using (CryptoStream vrlCryptoStream = new CryptoStream(vrlMemoryStream, vrlTripleDESCryptoServiceProvider.CreateDecryptor(vrlTripleDESCryptoServiceProvider.Key, vrlTripleDESCryptoServiceProvider.IV), CryptoStreamMode.Read))
             using (StreamReader vrlStreamReader = new StreamReader(vrlCryptoStream, Encoding.GetEncoding(1250)))
-                vrlTextToDecrypt = vrlStreamReader.ReadToEnd();
+                vrlDecryptedText = vrlStreamReader.ReadToEnd();
 
-            return vrlTextToDecrypt;
+            return vrlDecryptedText;
         }
 
         public static void EncryptFile(string vrpPath, string vrpText)
@@ -59,7 +59,7 @@ namespace elmeTia.Utilities.Security
         public static string EncryptText(string vrpTextToEncrypt)
         {
             TripleDESCryptoServiceProvider vrlTripleDESCryptoServiceProvider = new TripleDESCryptoServiceProvider();
-            string vrlTextToEncrypt = null;
+            string vrlEncryptedText = null;
             vrlTripleDESCryptoServiceProvider.KeySize = 192;
             byte[] vrlKey = { 1, 2, 3, 4, 5, 6, 7, 8, 9, 10, 11, 12, 13, 14, 15, 16, 17, 18, 19, 20, 21, 22, 23, 24 };
             vrlTripleDESCryptoServiceProvider.Key = vrlKey;
@@ -68,9 +68,9 @@ namespace elmeTia.Utilities.Security
             using (MemoryStream vrlMemoryStream = new MemoryStream(Encoding.GetEncoding(1250).GetBytes(vrpTextToEncrypt)))
             using (CryptoStream vrlCryptoStream = new CryptoStream(vrlMemoryStream, vrlTripleDESCryptoServiceProvider.CreateEncryptor(vrlTripleDESCryptoServiceProvider.Key, vrlTripleDESCryptoServiceProvider.IV), CryptoStreamMode.Read))
             using (StreamReader vrlStreamReader = new StreamReader(vrlCryptoStream, Encoding.GetEncoding(1250), false))
-                vrlTextToEncrypt = vrlStreamReader.ReadToEnd();
+                vrlEncryptedText = vrlStreamReader.ReadToEnd();
 
-            return vrlTextToEncrypt;
+            return vrlEncryptedText;
         }
     }
 }
