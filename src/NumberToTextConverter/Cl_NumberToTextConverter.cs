@@ -48,10 +48,10 @@ namespace elmeTia.Utilities.NumberToTextConverter
             }
         }
 
-        protected virtual I_DigitConverter ChooseDigitRepresentation(int vrlDigitLength)
+        protected virtual I_DigitConverter ChooseDigitRepresentation(int vrpDigitLength)
         {
             I_DigitConverter vrlDigitConverter;
-            if (vrlDigitLength <= 2)
+            if (vrpDigitLength <= 2)
             {
                 vrlDigitConverter = new Cl_TextDigitRepresentation();
             }
