@@ -6,8 +6,7 @@ namespace elmeTia.Utilities.NumberToTextConverter
     {
         internal static int GetDigitLength(this decimal vrpDecimal)
         {
-            var vrlDigitLength = BitConverter.GetBytes(decimal.GetBits(vrpDecimal)[3])[2];
-            return vrlDigitLength;
+            return BitConverter.GetBytes(decimal.GetBits(vrpDecimal)[3])[2];
         }
     }
 }
